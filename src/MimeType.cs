@@ -20,7 +20,7 @@ namespace EPUBMaker
             Uri mUri = PackUriHelper.CreatePartUri(new Uri(mPath + "/" + Name, UriKind.Relative));
             // This is the only part created with its own MediaType constant; the others use
             // "text/plain".
-            PackagePart mPart = package.CreatePart(mUri, MediaType, CompressionOption.Maximum);
+            PackagePart mPart = package.CreatePart(mUri, MediaType, CompressionOption.NotCompressed);
 
             Byte[] mBuffer=Encoding.UTF8.GetBytes("application/epub+zip");
 

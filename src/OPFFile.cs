@@ -26,9 +26,9 @@ namespace EPUBMaker
             pPackage.SetAttribute("version", "2.0");
             pPackage.SetAttribute("unique-identifier", "BookId");
 
-            // The metadata element uses the Dublin Core namespace, so lookups of "dc:..." tag
-            // names match the children created with the "dc" prefix.
-            pMetadata = doc.CreateElement("metadata", "http://purl.org/dc/elements/1.1/");
+            // The metadata element is in the package's namespace; its "dc:..." children are in the
+            // Dublin Core namespace, and lookups of their qualified names match them.
+            pMetadata = doc.CreateElement("metadata", pPackage.NamespaceURI);
             InitMetaData(doc, pMetadata);
             pPackage.AppendChild(pMetadata);
             
@@ -48,22 +48,22 @@ namespace EPUBMaker
             metadata.SetAttribute("xmlns:opf", "http://www.idpf.org/2007/opf");
             metadata.SetAttribute("xmlns:dc", "http://purl.org/dc/elements/1.1/");
 
-            XmlElement title = doc.CreateElement("dc", "title", metadata.NamespaceURI);
+            XmlElement title = doc.CreateElement("dc", "title", "http://purl.org/dc/elements/1.1/");
             // Placeholder values are replaced by the setters. The language stays fixed at ZH-CN,
             // since no setter changes it.
             title.InnerText = "[No data]";
             metadata.AppendChild(title);
            
-            XmlElement creator=doc.CreateElement("dc", "creator", metadata.NamespaceURI);
-            creator.SetAttribute("opf:role", "aut");
+            XmlElement creator=doc.CreateElement("dc", "creator", "http://purl.org/dc/elements/1.1/");
+            creator.SetAttribute("role", "http://www.idpf.org/2007/opf", "aut");
             creator.InnerText="[No data]";
             metadata.AppendChild(creator);
 
-            XmlElement publisher=doc.CreateElement("dc", "publisher", metadata.NamespaceURI);
+            XmlElement publisher=doc.CreateElement("dc", "publisher", "http://purl.org/dc/elements/1.1/");
             publisher.InnerText="[No data]";
             metadata.AppendChild(publisher);
 
-            XmlElement language = doc.CreateElement("dc", "language", metadata.NamespaceURI);
+            XmlElement language = doc.CreateElement("dc", "language", "http://purl.org/dc/elements/1.1/");
             language.InnerText = "ZH-CN";
             metadata.AppendChild(language);
           }
@@ -76,7 +76,7 @@ namespace EPUBMaker
             XmlNodeList titlelist = pMetadata.GetElementsByTagName("dc:title");
             if (titlelist.Count == 0)
             {
-                XmlElement title = doc.CreateElement("dc", "title", pMetadata.NamespaceURI);
+                XmlElement title = doc.CreateElement("dc", "title", "http://purl.org/dc/elements/1.1/");
                 title.InnerText = name;
                 pMetadata.AppendChild(title);
                 return;
@@ -89,8 +89,8 @@ namespace EPUBMaker
             XmlNodeList creatorlist = pMetadata.GetElementsByTagName("dc:creator");
             if (creatorlist.Count == 0)
             {
-                XmlElement creator = doc.CreateElement("dc", "creator", pMetadata.NamespaceURI);
-                creator.SetAttribute("opf:role", "aut");
+                XmlElement creator = doc.CreateElement("dc", "creator", "http://purl.org/dc/elements/1.1/");
+                creator.SetAttribute("role", "http://www.idpf.org/2007/opf", "aut");
                 creator.InnerText = author;
                 pMetadata.AppendChild(creator);
                 return;
@@ -103,7 +103,7 @@ namespace EPUBMaker
             XmlNodeList publist = pMetadata.GetElementsByTagName("dc:publisher");
             if (publist.Count == 0)
             {
-                XmlElement publisher = doc.CreateElement("dc", "publisher", pMetadata.NamespaceURI);
+                XmlElement publisher = doc.CreateElement("dc", "publisher", "http://purl.org/dc/elements/1.1/");
                 publisher.InnerText = pub;
                 pMetadata.AppendChild(publisher);
                 return;
@@ -124,8 +124,7 @@ namespace EPUBMaker
                     return;
                 }
             }
-            // The meta element is created in the metadata's Dublin Core namespace, not the OPF
-            // namespace.
+            // The meta element is created in the metadata's namespace, the OPF namespace.
             XmlElement meta=doc.CreateElement("meta", pMetadata.NamespaceURI);
             meta.SetAttribute("name", "cover");
             meta.SetAttribute("content", CoverId);

@@ -57,6 +57,7 @@ namespace EPUBMaker.Tests
             ZipArchiveEntry mMimeType = mZip.Entries[0];
             Assert.Equal("mimetype", mMimeType.FullName);
             Assert.Equal("application/epub+zip", ReadText(mZip, "mimetype"));
+            Assert.Equal(mMimeType.Length, mMimeType.CompressedLength);
 
             XmlDocument mContainer = ReadXml(mZip, "META-INF/container.xml");
             XmlElement mRootFile = Element(mContainer, "rootfile", "urn:oasis:names:tc:opendocument:xmlns:container");
@@ -131,10 +132,12 @@ namespace EPUBMaker.Tests
             mDocument.SetPublisher("A Publisher");
             XmlDocument mOpf = ReadXml(Save(mDocument), "OEBPS/content.opf");
 
+            Assert.Single(mOpf.GetElementsByTagName("metadata", OPFNamespace));
             Assert.Equal("A Title", Element(mOpf, "title", DCNamespace).InnerText);
             Assert.Equal("A Publisher", Element(mOpf, "publisher", DCNamespace).InnerText);
             XmlElement mCreator = Element(mOpf, "creator", DCNamespace);
             Assert.Equal("An Author", mCreator.InnerText);
+            Assert.Equal("aut", mCreator.GetAttribute("role", OPFNamespace));
             Assert.DoesNotContain("[No data]", mOpf.OuterXml);
         }
 
@@ -146,7 +149,7 @@ namespace EPUBMaker.Tests
             mDocument.SetCover("b.jpg");
             XmlDocument mOpf = ReadXml(Save(mDocument), "OEBPS/content.opf");
 
-            XmlElement mMeta = (XmlElement)Assert.Single(mOpf.GetElementsByTagName("meta"));
+            XmlElement mMeta = (XmlElement)Assert.Single(mOpf.GetElementsByTagName("meta", OPFNamespace));
             Assert.Equal("cover", mMeta.GetAttribute("name"));
             Assert.Equal("b.jpg", mMeta.GetAttribute("content"));
         }
