@@ -44,9 +44,9 @@ namespace EPUBMaker.Tests
             return mXml;
         }
 
-        static XmlElement Element(XmlDocument mXml, String mName, String mNamespace, int mIndex = 0)
+        static XmlElement Element(XmlDocument mXml, String mName, String mNamespace)
         {
-            return (XmlElement)mXml.GetElementsByTagName(mName, mNamespace)[mIndex];
+            return (XmlElement)mXml.GetElementsByTagName(mName, mNamespace)[0];
         }
 
         [Fact]
