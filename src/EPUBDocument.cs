@@ -58,14 +58,20 @@ namespace EPUBMaker
             String title = file.Title;
             String name = file.Name;
             
-            Text.AddFile(file);
+            if (!Text.AddFile(file))
+            {
+                return;
+            }
             NCX.AddNavPoint(title, name);
             OPF.AddHtmlFile(name);
         }
 
         public void AddImageFile(ImageFile file)
         {
-            Images.AddFile(file);
+            if (!Images.AddFile(file))
+            {
+                return;
+            }
             // Every image is listed as JPEG, whatever its real format.
             OPF.AddImageFile(file.Name, "image/jpeg");
  

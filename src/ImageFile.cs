@@ -24,7 +24,7 @@ namespace EPUBMaker
             {
                 // Reads the whole file in one call. Any failure, such as a missing file, is
                 // reported only as false.
-                FileStream fs = new FileStream(filename, FileMode.Open);
+                using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 FileBuffer = new Byte[fs.Length];
                 fs.Read(FileBuffer, 0, (int)fs.Length);
                 return true;

@@ -66,6 +66,12 @@ namespace EPUBMaker
             XmlElement language = doc.CreateElement("dc", "language", "http://purl.org/dc/elements/1.1/");
             language.InnerText = "ZH-CN";
             metadata.AppendChild(language);
+
+            // The package's unique-identifier names this element; each book gets a new UUID.
+            XmlElement identifier = doc.CreateElement("dc", "identifier", "http://purl.org/dc/elements/1.1/");
+            identifier.SetAttribute("id", "BookId");
+            identifier.InnerText = "urn:uuid:" + Guid.NewGuid();
+            metadata.AppendChild(identifier);
           }
 
         public void SetTitle(String name)

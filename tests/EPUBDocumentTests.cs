@@ -139,6 +139,9 @@ namespace EPUBMaker.Tests
             Assert.Equal("An Author", mCreator.InnerText);
             Assert.Equal("aut", mCreator.GetAttribute("role", OPFNamespace));
             Assert.DoesNotContain("[No data]", mOpf.OuterXml);
+            XmlElement mIdentifier = Element(mOpf, "identifier", DCNamespace);
+            Assert.Equal(Element(mOpf, "package", OPFNamespace).GetAttribute("unique-identifier"), mIdentifier.GetAttribute("id"));
+            Assert.StartsWith("urn:uuid:", mIdentifier.InnerText);
         }
 
         [Fact]
