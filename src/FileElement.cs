@@ -17,7 +17,7 @@ namespace EPUBMaker
             Parent = null;
         }
 
-        public virtual void WriteToPackage(String mPath, Package ss)
+        public virtual void WriteToPackage(String mPath, Package package)
         { 
         }
     }
