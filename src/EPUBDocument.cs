@@ -73,7 +73,7 @@ namespace EPUBMaker
                 return;
             }
             // Every image is listed as JPEG, whatever its real format.
-            OPF.AddImageFile(file.Name, "image/jpeg");
+            OPF.AddImageFile(file.Name, ImageFile.MediaType);
  
         }
 

@@ -179,7 +179,7 @@ namespace EPUBMaker
             XmlNodeList items = pManifest.GetElementsByTagName("item");
             foreach (XmlElement element in items)
             {
-                if (element.GetAttribute("media-type") == "application/x-dtbncx+xml")
+                if (element.GetAttribute("media-type") == NCXFile.MediaType)
                 {
                     element.SetAttribute("id", mItemId);
                     // The href has no directory prefix because toc.ncx sits beside content.opf in
@@ -192,7 +192,7 @@ namespace EPUBMaker
             XmlElement item = doc.CreateElement("item", pManifest.NamespaceURI);
             item.SetAttribute("id", mItemId);
             item.SetAttribute("href", mItemId);
-            item.SetAttribute("media-type", "application/x-dtbncx+xml");
+            item.SetAttribute("media-type", NCXFile.MediaType);
             pManifest.AppendChild(item);
 
             pSpine.SetAttribute("toc", mItemId);
