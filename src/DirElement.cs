@@ -127,11 +127,9 @@ namespace EPUBMaker
 
             foreach (DirElement dir in SubDir)
             {
-                String path;
                 // Builds the path by adding a backslash and the directory name. Starting from an
                 // empty root path, the OEBPS directory gets "\OEBPS".
-                path = mPath + "\\" + dir.Name;
-                dir.WriteToPackage(path, package);
+                dir.WriteToPackage(mPath + "\\" + dir.Name, package);
             }
         }
     }

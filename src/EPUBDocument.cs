@@ -20,18 +20,11 @@ namespace EPUBMaker
 
         public EPUBDocument():base("EPUB")
         {
-            MimeType mMimeType = new MimeType();
-            AddFile(mMimeType);
+            AddFile(new MimeType());
 
-            // CreateDir's result is not used here; the directory is looked up again by name on the
-            // next lines.
-            CreateDir("META-INF");
+            CreateDir("META-INF").AddFile(new Container());
 
-            Container con = new Container();
-            FindInSubDir("META-INF").AddFile(con);
-
-            CreateDir("OEBPS");
-            OEBPS = FindInSubDir("OEBPS");
+            OEBPS = CreateDir("OEBPS");
             Text=OEBPS.CreateDir("Text");
             Styles = OEBPS.CreateDir("Styles");
             Images = OEBPS.CreateDir("Images");
